@@ -6,7 +6,7 @@ public class BlocksTests
     [Fact]
     public void StartBuildsTheGridFromTheFourHolders()
     {
-        World.Load(1, World.Map("", "", "  H", " @# -", "####"));
+        World.Load(1, new[] { "", "", "  H", " @# -", "####" });
         World.Run(0.1f);
         var grid = World.Grid;
         Assert.Equal(20, grid.rows.Count);

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -8,11 +7,27 @@ using Xunit;
 // Starts the example's scenes afresh for a test and runs its frames.
 public static class World
 {
+    // A floor of bricks on solid bricks under the given rows.
+    public static string[] Floor(params string[] rows)
+    {
+        var map = new System.Collections.Generic.List<string>(rows);
+        map.Add("########################################");
+        map.Add("@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@");
+        return map.ToArray();
+    }
+
     public static void Load(int scene, params string[][] maps)
     {
         Engine.Reset();
         Scenes.Register(maps);
+        Go(scene);
+    }
+
+    // Loads another scene as the game does, and runs until it has started.
+    public static void Go(int scene)
+    {
         SceneManager.LoadScene(scene);
+        Engine.Step();
         Engine.Step();
     }
 
@@ -22,8 +37,12 @@ public static class World
     }
 
     public static T Get<T>(string name) where T : class { return GameObject.Find(name).GetComponent<T>(); }
-
+    public static int Scene { get { return SceneManager.GetActiveScene().buildIndex; } }
     public static BlocksManager.blocksGrid Grid { get { return Get<BlocksManager>("BlocksManager").grid; } }
-
-    public static string[] Map(params string[] lines) { return lines; }
+    public static PlayerController Player { get { return Get<PlayerController>("block_player"); } }
+    public static Vector3 At { get { return Player.transform.position; } }
+    public static string Anim(string owner) { return GameObject.Find(owner + "/mesh").GetComponent<SpriteAnim>().animName; }
+    public static AudioSource Sound(string owner, int i) { return GameObject.Find(owner).GetComponents<AudioSource>()[i]; }
+    public static string Label(string name) { return GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text; }
+    public static void Send(string path, string method, object arg = null) { GameObject.Find(path).SendMessage(method, arg); }
 }
