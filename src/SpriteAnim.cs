@@ -85,7 +85,7 @@ public class SpriteAnim : MonoBehaviour {
 		if(destroy_at_end)
 		{
 			// In mode 1, destroy_at_end removes the object one tick after the last frame is shown.
-			if(animMode == 1 && currentFrame == endFrame)
+			if(animMode == 1 && currentFrame > endFrame)
 			{
 				DestroyObject(gameObject);
 				return;
@@ -107,7 +107,7 @@ public class SpriteAnim : MonoBehaviour {
 			if(animMode == 0)
 			{
 				currentFrame = startFrame;
-			}else if(animMode == 1)
+			}else if(animMode == 1 && !destroy_at_end)
 			{
 				currentFrame = endFrame;
 			}
