@@ -39,6 +39,6 @@ namespace UnityEngine.Advertisements
             options?.resultCallback?.Invoke(result);
         }
 
-        internal static void reset() { result = ShowResult.Finished; isInitialized = false; gameId = null; }
+        internal static void reset() { result = ShowResult.Finished; isInitialized = testMode = false; gameId = null; }
     }
 }

@@ -36,6 +36,16 @@ public static class World
         for (int i = 0; i < Mathf.RoundToInt(seconds * 60); i++) { Engine.Step(); }
     }
 
+    // What the action prints.
+    public static string Output(System.Action action)
+    {
+        System.IO.TextWriter console = System.Console.Out;
+        var output = new System.IO.StringWriter();
+        System.Console.SetOut(output);
+        try { action(); } finally { System.Console.SetOut(console); }
+        return output.ToString().Replace("\r", "");
+    }
+
     public static T Get<T>(string name) where T : class { return GameObject.Find(name).GetComponent<T>(); }
     public static int Scene { get { return SceneManager.GetActiveScene().buildIndex; } }
     public static BlocksManager.blocksGrid Grid { get { return Get<BlocksManager>("BlocksManager").grid; } }
