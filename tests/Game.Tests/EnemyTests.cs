@@ -74,10 +74,7 @@ public class EnemyTests
     public void EnemyFallsInAHoleAndClimbsOutThreeSecondsLater()
     {
         World.Load(1, World.Floor("          P        E"));
-        Input.SetAxis("Horizontal", 1);
-        Engine.Step();
-        Input.SetAxis("Horizontal", 0);
-        Input.ReleaseKey(KeyCode.Space);
+        World.DigRight();
         Block hole = World.Grid[1][11];
         Transform enemy = GameObject.Find("Enemies/enemy").transform;
         while (enemy.position.y > 9.5f) { Engine.Step(); }

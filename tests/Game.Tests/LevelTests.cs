@@ -16,8 +16,7 @@ public class LevelTests
     public void AHoleThatClosesOnHimKillsHim()
     {
         World.Load(1, World.Floor("          P"));
-        Walk(1, 1 / 60f);
-        Input.ReleaseKey(KeyCode.Space);
+        World.DigRight();
         World.Run(0.5f);
         Walk(1, 1);
         Assert.Equal(9, World.At.y, 3);

@@ -99,10 +99,7 @@ public class PlayerTests
     public void DigsTheBrickDiagonallyBelowAndItRefills()
     {
         World.Load(1, World.Floor("          P"));
-        Input.SetAxis("Horizontal", 1);
-        Engine.Step();
-        Input.SetAxis("Horizontal", 0);
-        Input.ReleaseKey(KeyCode.Space);
+        World.DigRight();
         World.Run(0.1f);
         float x = World.At.x;
         var hole = World.Grid[1][11];

@@ -36,6 +36,15 @@ public static class World
         for (int i = 0; i < Mathf.RoundToInt(seconds * 60); i++) { Engine.Step(); }
     }
 
+    // Turns the player to the right for a frame, then digs.
+    public static void DigRight()
+    {
+        Input.SetAxis("Horizontal", 1);
+        Engine.Step();
+        Input.SetAxis("Horizontal", 0);
+        Input.ReleaseKey(KeyCode.Space);
+    }
+
     // What the action prints.
     public static string Output(System.Action action)
     {
