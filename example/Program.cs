@@ -40,11 +40,7 @@ public static class Program
                 case "axis": Input.SetAxis(w[1], float.Parse(w[2])); break;
                 case "key": Input.ReleaseKey(Enum.Parse<KeyCode>(w[1])); break;
                 case "press":
-                case "release":
-                    Transform button = GameObject.Find("GameManager").transform.FindChild("Canvas/GameplayMenuPanel/" + w[1]);
-                    ColorBlock colors = button.GetComponent<Button>().colors;
-                    button.GetComponent<CanvasRenderer>().SetColor(w[0] == "press" ? colors.pressedColor * colors.colorMultiplier : Color.white);
-                    break;
+                case "release": Scenes.Press(w[1], w[0] == "press"); break;
                 case "send":
                     GameObject target = GameObject.Find(w[1]);
                     if (target) { target.SendMessage(w[2], w.Length > 3 ? w[3] : null); }

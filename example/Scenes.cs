@@ -8,7 +8,15 @@ using UnityEngine.UI;
 
 public static class Scenes
 {
-    public static readonly string[] buttons = { "LeftButton", "RightButton", "UpButton", "DownButton", "CruzeButton" };
+    static readonly string[] buttons = { "LeftButton", "RightButton", "UpButton", "DownButton", "CruzeButton" };
+
+    // Holds an on-screen button down, or lets it go, as a touch does: its colour reads as pressed.
+    public static void Press(string button, bool down)
+    {
+        Transform b = GameObject.Find("GameManager").transform.FindChild("Canvas/GameplayMenuPanel/" + button);
+        ColorBlock colors = b.GetComponent<Button>().colors;
+        b.GetComponent<CanvasRenderer>().SetColor(down ? colors.pressedColor * colors.colorMultiplier : Color.white);
+    }
 
     // Scene 0 is the title, 1..n the maps in order, n+1 the game end.
     public static void Register(IList<string[]> maps)

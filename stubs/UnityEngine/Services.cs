@@ -70,7 +70,7 @@ namespace UnityEngine
         internal static void reset() { values.Clear(); file = null; }
     }
 
-    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer, Android, IPhonePlayer }
+    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, Android, IPhonePlayer }
 
     public static class Application
     {

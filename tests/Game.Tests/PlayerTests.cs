@@ -1,17 +1,9 @@
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class PlayerTests
 {
     static float Facing { get { return World.Player.transform.FindChild("mesh").localScale.x; } }
-
-    static void Press(string button, bool down)
-    {
-        Transform b = GameObject.Find("GameManager").transform.FindChild("Canvas/GameplayMenuPanel/" + button);
-        ColorBlock colors = b.GetComponent<Button>().colors;
-        b.GetComponent<CanvasRenderer>().SetColor(down ? colors.pressedColor * colors.colorMultiplier : Color.white);
-    }
 
     [Fact]
     public void WalksFacingItsWayAndStopsAtABrick()
@@ -83,14 +75,14 @@ public class PlayerTests
     public void OnScreenButtonsMoveAndDig()
     {
         World.Load(1, World.Floor("          P"));
-        Press("RightButton", true);
+        Scenes.Press("RightButton", true);
         World.Run(0.3f);
-        Press("RightButton", false);
+        Scenes.Press("RightButton", false);
         Engine.Step();
         float x = World.At.x;
         World.Run(0.3f);
         Assert.True(x > -10 && World.At.x == x);
-        Press("CruzeButton", true);
+        Scenes.Press("CruzeButton", true);
         World.Run(0.1f);
         Assert.True(World.Grid[1][11].duged || World.Grid[1][12].duged);
     }
