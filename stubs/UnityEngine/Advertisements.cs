@@ -1,5 +1,5 @@
 // A stand-in for Unity's ads service, not the service: no ad is fetched; a shown ad is printed and
-// answers with the result that the host or a test set.
+// answers with the result that a test set (Finished unless set).
 using System;
 
 namespace UnityEngine.Advertisements

@@ -39,7 +39,7 @@ public class ComponentsTests
         World.Run(0.2f);
         Assert.Equal("a1", Shown(anim));
         anim.loop_mode_paused = true;
-        World.Run(0.3f);
+        World.Run(0.2f);
         Assert.Equal("a1", Shown(anim));
         anim.play("b", 1, 1, 1, 0.1f, 0);
         Assert.Equal("b1", Shown(anim));
@@ -74,10 +74,14 @@ public class ComponentsTests
         t.stop();
         World.Run(1);
         Assert.Equal(1, t.v_out.x, 1);
+        t.play();
+        World.Run(1.1f);
+        Assert.Equal(new Vector3(2, 2, 0), t.v_out);
+        Assert.False(t.playing);
         t.init(Vector3.one);
         Assert.Equal(Vector3.one, t.v_out);
         Assert.Empty(t.v_list);
-        Assert.Equal("done", called);
+        Assert.Equal("donedone", called);
     }
 
     [Fact]

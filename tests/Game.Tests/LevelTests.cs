@@ -141,7 +141,7 @@ public class LevelTests
         BlocksManager.block start = blocks.targetBlock;
         Assert.Same(World.Grid[1][10], start);
         World.Player.onDead();
-        foreach (KeyCode key in new[] { KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.LeftArrow })
+        foreach (KeyCode key in new[] { KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.LeftArrow })
         {
             Input.ReleaseKey(key);
             Engine.Step();
