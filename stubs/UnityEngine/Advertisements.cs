@@ -17,7 +17,8 @@ namespace UnityEngine.Advertisements
         public static string gameId { get; private set; }
         public static bool testMode { get; private set; }
 
-        public static bool isSupported { get { return true; } }
+        // Ads run on the mobile players only.
+        public static bool isSupported { get { return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer; } }
         public static bool isInitialized { get; private set; }
 
         public static void Initialize(string id, bool test)
