@@ -10,6 +10,8 @@ public class GameStart : MonoBehaviour {
 	public Transform music;
 	public int hi_score = 1000;
 
+	private static Transform kept_music;
+
 	private bool started;
 	private AudioSource[] sounds ;
 	
@@ -17,6 +19,10 @@ public class GameStart : MonoBehaviour {
 	void Start () {
 	
 		// The music object persists across scenes; other scenes find it by the name "music".
+		// A title scene loaded again replaces the one kept before.
+		if(kept_music)
+			Destroy(kept_music.gameObject);
+		kept_music = music;
 		DontDestroyOnLoad(music);
 		
 		sounds = GetComponents<AudioSource>();

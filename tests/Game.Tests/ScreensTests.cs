@@ -84,5 +84,6 @@ public class ScreensTests
         Assert.Equal(2, World.Scene);
         World.Run(0.3f);
         Assert.Equal(0, World.Scene);
+        Assert.Single(Object.FindObjectsOfType<AudioSource>(), a => a.name == "music");
     }
 }
