@@ -195,7 +195,7 @@ public class EnemyController : MonoBehaviour
         // Current x scale is kept when there is no horizontal move, so the enemy keeps facing its
         // last direction.
         float mesh_scale = this.transform.FindChild("mesh").localScale.x;
-        float mesh_scaleY = scale;
+        float mesh_scaleZ = scale;
         float mesh_rotY = 0;
 
         if(mvDir.x > 0)
@@ -220,8 +220,8 @@ public class EnemyController : MonoBehaviour
                 mesh.GetComponent<SpriteAnim>().play("grimp",1,1,4,0.1f,0);
                 mesh.FindChild("grimp").localRotation = Quaternion.Euler(0f,mesh_rotY,0);
                 mesh.FindChild("grimp").localPosition = new Vector3(0,0,0f);
-                if(mvDir.y >= 0) { mesh_scaleY = scale;}
-                else { mesh_scaleY = scale;}
+                if(mvDir.y >= 0) { mesh_scaleZ = scale;}
+                else { mesh_scaleZ = scale;}
             }
             else
             {
@@ -239,8 +239,8 @@ public class EnemyController : MonoBehaviour
             }
         }
             
-        // The x sign gives facing; z receives mesh_scaleY.
-        this.transform.FindChild("mesh").localScale = new Vector3(mesh_scale,scale,mesh_scaleY);
+        // The x sign gives facing.
+        this.transform.FindChild("mesh").localScale = new Vector3(mesh_scale,scale,mesh_scaleZ);
         
         // update last position
         this.lastPosition = this.transform.position;

@@ -249,15 +249,15 @@ public class PlayerController : MonoBehaviour {
 
 
 		Vector3 delta = transform.position - lastPosition;
-		float angle = mesh.localScale.x;
-		float angle_z = scale;
+		float mesh_scale = mesh.localScale.x;
+		float mesh_scaleZ = scale;
 		float angle_grimp = 0;
 		if(delta.x > 0)
 		{
-			angle = scale;
+			mesh_scale = scale;
 		}else if(delta.x < 0)
 		{
-			angle = -scale;
+			mesh_scale = -scale;
 		}
 
 		// Animation is chosen from the cell after clamping, with delta from last frame's position.
@@ -285,9 +285,9 @@ public class PlayerController : MonoBehaviour {
 					mesh.FindChild("grimp").localRotation = Quaternion.Euler(0,angle_grimp,0);
 					mesh.FindChild("grimp").localPosition = new Vector3(0,0,1.53f);
 					if(delta.y >= 0)
-						angle_z = scale;
+						mesh_scaleZ = scale;
 					else
-						angle_z = scale;
+						mesh_scaleZ = scale;
 				}else
 				{
 					animator.play("stand",1,1,1,0.1f,0);
@@ -311,7 +311,7 @@ public class PlayerController : MonoBehaviour {
 	
 		
 		// Negative x mirrors the sprite; dug() reads this sign to choose the side to dig.
-		mesh.localScale = new Vector3(angle,scale,angle_z);
+		mesh.localScale = new Vector3(mesh_scale,scale,mesh_scaleZ);
 		
 		lastPosition = transform.position;
 
