@@ -432,21 +432,21 @@ public class PlayerController : MonoBehaviour {
 			if(sourceBlock.down_block != null && !sourceBlock.down_block.isEmptyBlock())
 			{
 			 
-				BlocksManager.block history_block = null;
+				BlocksManager.block dig_block = null;
 
 
 				if(mesh.localScale.x >= 0 && sourceBlock.down_block.right_block != null)
 				{
-					history_block = sourceBlock.down_block.right_block;
+					dig_block = sourceBlock.down_block.right_block;
 				}
 				if(mesh.localScale.x < 0 && sourceBlock.down_block.left_block != null)
 				{
-					history_block = sourceBlock.down_block.left_block;
+					dig_block = sourceBlock.down_block.left_block;
 				}
 
-				if(history_block != null && history_block.isDuggable() )
+				if(dig_block != null && dig_block.isDuggable() )
 				{
-					history_block.onDug();
+					dig_block.onDug();
 					isDuggin = true;
 					animator.play("dig",1,1,6,0.03f,1);
 					playStepsSounds(0);
@@ -505,7 +505,7 @@ public class PlayerController : MonoBehaviour {
 		}
 	}
 	
-	public void  onHitByEnemy(GameObject drop)
+	public void  onHitByEnemy(GameObject enemy)
 	{
 		
 		if(win || dead)
